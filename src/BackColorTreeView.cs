@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using Crownwood.DotNetMagic.Controls;
-using Agilent.BRARENIA.SPT.Tools.PacketColors;
 using Agilent.BRARENIA.SPT.Tools;
 
 namespace Agilent.BRARENIA.SPT.Widgets {

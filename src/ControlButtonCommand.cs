@@ -6,9 +6,7 @@ using System.Drawing.Imaging;
 
 using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Controls;
-using Crownwood.DotNetMagic.Docking;
 using Crownwood.DotNetMagic.Controls.Command;
-using Crownwood.DotNetMagic.Win32;
 
 namespace Agilent.BRARENIA.SPT.Widgets
 {

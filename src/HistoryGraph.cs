@@ -334,7 +334,147 @@ namespace Agilent.BRARENIA.SPT.Widgets
 
 		#endregion
 
+		#region Overrides
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+
+			Graphics	g = e.Graphics;
+
+			Brush		bgBrush = new SolidBrush(this.BackColor);
+			Brush		fgBrush = new SolidBrush(this.ForeColor);
+			Pen			fgPen = new Pen(this.ForeColor);
+			Pen			gridPen = new Pen(Color.LightGray);
+						gridPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
+
+			g.FillRectangle(bgBrush, 0, 0, this.Width, this.Height);
+
+			// The left side leaves room for the rotated min and max labels of drawValueBG.
+			Padding		padding = new Padding(this.Font.Height, this.Font.Height + 6, this.Font.Height, 10);
+			if (this.showLegend)
+				this.drawLegend(g, ref padding, fgBrush, fgPen);
+
+			Hashtable	dsInfo = this.getDSInfo(padding);
+
+			// The vertical range spans the Enabled datasets; with AutoScaleMax the top is the
+			// highest value that is plotted.
+			double		unscaledMin = Double.MaxValue;
+			double		unscaledMax = Double.MinValue;
+			foreach (GraphDataset ds in this.datasets)
+			{
+				if (!ds.Enabled)
+					continue;
+
+				unscaledMin = Math.Min(unscaledMin, ds.MinValue);
+				if (this.AutoScaleMax)
+				{
+					DatasetInfo		dsi = (DatasetInfo)dsInfo[ds];
+					for (int i = dsi.startValue; i < dsi.startValue + dsi.numberOfValues; i++)
+						unscaledMax = Math.Max(unscaledMax, (double)ds.Values[i]);
+				}
+				else
+					unscaledMax = Math.Max(unscaledMax, ds.MaxValue);
+			}
+
+			if (unscaledMin <= unscaledMax)
+			{
+				// A flat range gets one unit, so the values lie on the bottom edge.
+				if (unscaledMax == unscaledMin)
+					unscaledMax = unscaledMin + 1;
+
+				double		minValue = this.scaleValue(unscaledMin);
+				double		maxValue = this.scaleValue(unscaledMax);
+				// In log mode a minimum at or below zero has no logarithm; the bottom edge then
+				// stands for 1.
+				if (Double.IsInfinity(minValue) || minValue >= maxValue)
+					minValue = 0.0;
+
+				this.drawValueBG(g, padding, fgBrush, fgPen, gridPen, unscaledMin, unscaledMax, minValue, maxValue, Convert.ToString(unscaledMin), Convert.ToString(unscaledMax));
+
+				int			left = padding.Left;
+				int			right = this.Width - padding.Right;
+				int			bottom = this.Height - padding.Bottom;
+				int			top = padding.Top;
+
+				foreach (GraphDataset ds in this.datasets)
+				{
+					if (!ds.Enabled)
+						continue;
+
+					Pen				dsPen = new Pen(ds.GraphColor);
+					Brush			dsBrush = new SolidBrush(ds.GraphColor);
+					DatasetInfo		dsi = (DatasetInfo)dsInfo[ds];
+					PointF[]		pts = new PointF[dsi.numberOfValues];
+
+					// The newest value sits at the right edge for RIGHTLEFT and at the left edge
+					// for LEFTRIGHT; older values follow PixelPerValue pixels apart.
+					for (int i = 0; i < dsi.numberOfValues; i++)
+					{
+						int			age = dsi.numberOfValues - 1 - i;
+						float		x = (this.dir == HistoryGraphDirection.RIGHTLEFT) ? right - age * this.pixelPerValue : left + age * this.pixelPerValue;
+						double		value = (double)ds.Values[dsi.startValue + i];
+
+						pts[i] = new PointF(x, this.valueToY(value, minValue, maxValue, top, bottom));
+					}
+
+					if (pts.Length > 1)
+					{
+						if (this.style == HistoryGraphStyle.FILL)
+						{
+							PointF[]	area = new PointF[pts.Length + 2];
+							pts.CopyTo(area, 0);
+							area[pts.Length] = new PointF(pts[pts.Length - 1].X, bottom);
+							area[pts.Length + 1] = new PointF(pts[0].X, bottom);
+							g.FillPolygon(dsBrush, area);
+						}
+						else
+							g.DrawLines(dsPen, pts);
+					}
+
+					if (this.ShowAverage && ds.Values.Count > 0)
+					{
+						float		avgY = this.valueToY(ds.RunningAverage, minValue, maxValue, top, bottom);
+						dsPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
+						g.DrawLine(dsPen, left, avgY, right, avgY);
+					}
+
+					dsPen.Dispose();
+					dsBrush.Dispose();
+				}
+			}
+
+			bgBrush.Dispose();
+			fgBrush.Dispose();
+			fgPen.Dispose();
+			gridPen.Dispose();
+		}
+
+		#endregion
+
 		#region Private Methods
+
+		/// <summary>
+		/// Returns the value on the vertical scale: itself, or its Log10 in log mode (negative
+		/// infinity for values at or below zero).
+		/// </summary>
+		private double scaleValue(double value)
+		{
+			if (!this.LogarithmicScale)
+				return value;
+			return (value > 0.0) ? Math.Log10(value) : Double.NegativeInfinity;
+		}
+
+		/// <summary>
+		/// Returns the Y of a value inside the frame, scaled as drawValueBG scales its ticks and
+		/// kept between the top and bottom edges.
+		/// </summary>
+		private float valueToY(double value, double minValue, double maxValue, int top, int bottom)
+		{
+			double		scaledY = (this.scaleValue(value) - minValue) / (maxValue - minValue) * (bottom - top);
+			scaledY = Math.Max(0.0, Math.Min(bottom - top, scaledY));
+			return (float)(bottom - scaledY);
+		}
 
 		private void drawLegend(Graphics g, ref Padding padding, Brush fgBrush, Pen fgPen)
 		{

@@ -558,6 +558,12 @@ namespace Agilent.BRARENIA.SPT.Widgets
   /// </summary>
   public class DropDownPictureButton : PictureButton
   {
+    public DropDownPictureButton()
+    {
+      this.menuCommand_ClickHandler = new System.EventHandler(MenuCommand_ClickHandler);
+      this.MouseDown += new MouseEventHandler(DropDownPictureButton_MouseDown);
+    }
+
     public System.Collections.ArrayList MenuItems
     {
       get
@@ -716,7 +722,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 
     private System.EventHandler             menuCommand_ClickHandler;
     private PopupMenu                       _dropDown                 = null;
-    private System.Collections.ArrayList    _menuItems                = null;
+    private System.Collections.ArrayList    _menuItems                = new System.Collections.ArrayList();
     /// <summary>
     /// -1 means nothing is selected.
     /// </summary>

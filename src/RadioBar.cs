@@ -22,6 +22,14 @@ namespace Agilent.BRARENIA.SPT.Widgets {
     public delegate void SubItemEndEditingEventHandler(object sender, 
         SubItemEndEditingEventArgs e);
 
+    // event data of a SubItemEvent
+    public class SubItemEventArgs : EventArgs {
+    } // CLASS: SubItemEventArgs
+
+    // event data of the end of editing a sub item
+    public class SubItemEndEditingEventArgs : EventArgs {
+    } // CLASS: SubItemEndEditingEventArgs
+
 
     // public enum of RADIOBAR- CheckStyles
     public enum RADIOBAR_CheckStyles {

@@ -1,0 +1,94 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Agilent.BRARENIA.SPT.Widgets.Tests
+{
+    /// <summary>
+    /// Hosts controls in a shown Form, as a program does, and reaches what a user reaches.
+    /// </summary>
+    internal static class Hosting
+    {
+        public static Form Show(params Control[] controls)
+        {
+            Form form = new Form();
+            form.StartPosition = FormStartPosition.Manual;
+            form.Location = new Point(0, 0);
+            form.ClientSize = new Size(600, 400);
+            form.Controls.AddRange(controls);
+            form.Show();
+            Pump();
+            return form;
+        }
+
+        public static void Pump()
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                Application.DoEvents();
+            }
+        }
+
+        public static object Field(object target, string name)
+        {
+            Type type = target.GetType();
+            while (type != null)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null)
+                {
+                    return field.GetValue(target);
+                }
+                type = type.BaseType;
+            }
+            throw new MissingFieldException(name);
+        }
+
+        public static object Call(object target, string name, params object[] args)
+        {
+            Type type = target.GetType();
+            while (type != null)
+            {
+                foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    if (method.Name == name && method.GetParameters().Length == args.Length)
+                    {
+                        return method.Invoke(target, args);
+                    }
+                }
+                type = type.BaseType;
+            }
+            throw new MissingMethodException(name);
+        }
+
+        public static Bitmap Draw(Control control)
+        {
+            Bitmap bitmap = new Bitmap(control.Width, control.Height);
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                Call(control, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, control.Width, control.Height)));
+            }
+            return bitmap;
+        }
+
+        public static int Count(Bitmap bitmap, Rectangle area, Color color)
+        {
+            int count = 0;
+            for (int x = Math.Max(0, area.Left); x < Math.Min(bitmap.Width, area.Right); x++)
+            {
+                for (int y = Math.Max(0, area.Top); y < Math.Min(bitmap.Height, area.Bottom); y++)
+                {
+                    if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
+                    {
+                        count++;
+                    }
+                }
+            }
+            return count;
+        }
+    }
+}
