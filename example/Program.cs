@@ -66,6 +66,7 @@ namespace Example
             NumericValueEditPanel panel = new NumericValueEditPanel();
             panel.SignificantBits = 8;
             panel.BinaryValue = "10100101";
+            panel.DisplayCoding = NUMERIC_VALUE_TEXTBOX_CODING.HEX;
 
             ValueGroupBox valueBox = new ValueGroupBox();
             valueBox.Text = "Value";
@@ -171,6 +172,10 @@ namespace Example
             TreeNode all = triState.Nodes.Add("all");
             all.Nodes.Add("one");
             all.Nodes.Add("two");
+            foreach (TreeNode node in new TreeNode[] { all, all.Nodes[0], all.Nodes[1] })
+            {
+                node.StateImageIndex = 0;
+            }
             all.Expand();
             triState.Size = new Size(180, 120);
 

@@ -1169,7 +1169,7 @@ namespace Agilent.BRARENIA.SPT.Widgets {
             if (DisplayCoding == NUMERIC_VALUE_TEXTBOX_CODING.HEX) {
                 tempValue = HelperFunctions.HexStringToBinaryString(HelperFunctions.BinStringToHexString(tempValue));
             } else if (DisplayCoding == NUMERIC_VALUE_TEXTBOX_CODING.DEC) {
-                tempValue = HelperFunctions.DecStringToBinaryString(HelperFunctions.BinStringToDecString(tempValue));
+                tempValue = HelperFunctions.SetToBitLength(HelperFunctions.DecStringToBinaryString(HelperFunctions.BinStringToDecString(tempValue)), parent.SignificantBits);
             }
 
             // set negated result

@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using Xunit;
 
@@ -23,6 +25,58 @@ namespace Agilent.BRARENIA.SPT.Widgets.Tests
             form.Show();
             Pump();
             return form;
+        }
+
+        /// <summary>
+        /// Runs the form in a message loop, as Application.Run does for a program, and takes one
+        /// step each tick; keys typed in a step reach the controls before the next.
+        /// </summary>
+        public static void Run(Form form, params Action[] steps)
+        {
+            Exception failure = null;
+            int next = 0;
+            Timer timer = new Timer();
+            timer.Interval = 150;
+            timer.Tick += delegate
+            {
+                try
+                {
+                    steps[next++]();
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                }
+                if (failure != null || next >= steps.Length)
+                {
+                    timer.Stop();
+                    form.Close();
+                }
+            };
+            form.StartPosition = FormStartPosition.Manual;
+            form.Location = new Point(0, 0);
+            form.Shown += delegate { timer.Start(); };
+            Application.Run(form);
+            timer.Dispose();
+            if (failure != null)
+            {
+                ExceptionDispatchInfo.Capture(failure).Throw();
+            }
+        }
+
+        /// <summary>
+        /// Moves the pointer onto the control (keys go to the window under it) and runs xdotool
+        /// with the given commands, e.g. "type AB" or "key Return" or "click 1".
+        /// </summary>
+        public static void Xdo(Control control, string commands)
+        {
+            Point p = control.PointToScreen(new Point(control.Width / 2, control.Height / 2));
+            ProcessStartInfo start = new ProcessStartInfo("xdotool", "mousemove " + p.X + " " + p.Y + " " + commands);
+            start.UseShellExecute = false;
+            using (Process xdotool = Process.Start(start))
+            {
+                xdotool.WaitForExit();
+            }
         }
 
         public static void Pump()
