@@ -297,6 +297,9 @@ namespace Agilent.BRARENIA.SPT.Widgets {
         // stores if checked values are redisplaying
         private bool redisplayingSel = false;
 
+        // the control whose check was toggled last by a user, until its click is handled
+        private object clickToggled = null;
+
         // inner indicator for if selected indexes changed
         private bool selectionchanged = false;
 
@@ -443,8 +446,12 @@ namespace Agilent.BRARENIA.SPT.Widgets {
         private void RadioButtonClicked(object sender, System.EventArgs e) {
             System.Windows.Forms.RadioButton ckbox = (System.Windows.Forms.RadioButton)sender;
             // Toggling here raises CheckedChanged, which routes the click through the same
-            // selection rules as a check box.
-            ckbox.Checked = !ckbox.Checked;
+            // selection rules as a check box. Mono toggles a radio button without AutoCheck by
+            // itself before Click, so a check already toggled during this click is left as it is.
+            if (this.clickToggled != sender) {
+                ckbox.Checked = !ckbox.Checked;
+            }
+            this.clickToggled = null;
         } // METHOD: Radios_RadioButtonClicked
 
 
@@ -461,6 +468,7 @@ namespace Agilent.BRARENIA.SPT.Widgets {
             if (this.redisplayingSel) {
                 return;
             }            
+            this.clickToggled = sender;
 
             for (int n = 0; n < this.radios.Length; n++) {
                 if (this.radios[n] == sender) {
