@@ -242,22 +242,15 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			updateDisplay();
 		}
 		/// <summary>
-		/// Relayout after an expand or collapse, without sorting. Control bottoms already include
-		/// both scroll offsets, so these are taken back out to get the content height.
+		/// Relayout after an expand or collapse, without sorting. The content height is the lowest
+		/// Y the shown nodes reach; hidden controls keep a position but take no room.
 		/// </summary>
 		private void childNodeExpandChanged_Handler(object sender, System.EventArgs e)
 		{
 			//ok, this code duplicates some part of updateDisplay, but will be applied only in one case (if a node has been expanded/collapsed)
 			int val = top_y_pos;
 			int dum;
-			this.drawNodes(innernodes,0,ref val,out dum,true);
-			int h = 0;
-			//search the maximum bottom value of all controls
-			foreach(Control c in base.Controls)
-			{
-				h = Math.Max(h,c.Bottom);
-			}
-			this.DesiredHeight = h - base.AutoScrollPosition.Y - this.ManualScrollPosition;
+			this.DesiredHeight = this.drawNodes(innernodes,0,ref val,out dum,true);
 		}
 		#endregion
 

@@ -136,7 +136,9 @@ namespace Agilent.BRARENIA.SPT.Widgets.Tests
             {
                 for (int y = Math.Max(0, area.Top); y < Math.Min(bitmap.Height, area.Bottom); y++)
                 {
-                    if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
+                    Color pixel = bitmap.GetPixel(x, y);
+                    // Antialiased text blends into the background, so near colours count too.
+                    if (Math.Abs(pixel.R - color.R) + Math.Abs(pixel.G - color.G) + Math.Abs(pixel.B - color.B) <= 120)
                     {
                         count++;
                     }
