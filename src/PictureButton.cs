@@ -67,7 +67,8 @@ namespace Agilent.BRARENIA.SPT.Widgets
           myImage = null;
         }
         
-        if (myfont2 != null)
+        // Font2 starts as the control's Font, which is shared and not the button's to dispose.
+        if (myfont2 != null && myfont2 != this.Font)
         {
           myfont2.Dispose();
           myfont2 = null;

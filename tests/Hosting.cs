@@ -124,7 +124,9 @@ namespace Agilent.BRARENIA.SPT.Widgets.Tests
             Bitmap bitmap = new Bitmap(control.Width, control.Height);
             using (Graphics g = Graphics.FromImage(bitmap))
             {
-                Call(control, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, control.Width, control.Height)));
+                Rectangle all = new Rectangle(0, 0, control.Width, control.Height);
+                Call(control, "OnPaintBackground", new PaintEventArgs(g, all));
+                Call(control, "OnPaint", new PaintEventArgs(g, all));
             }
             return bitmap;
         }
