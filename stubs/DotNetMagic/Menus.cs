@@ -53,7 +53,7 @@ namespace Crownwood.DotNetMagic.Menus
         /// <summary>
         /// The picture the entry shows, or null.
         /// </summary>
-        public Image Image
+        internal Image Image
         {
             get
             {
