@@ -70,7 +70,15 @@ namespace Agilent.BRARENIA.SPT.Widgets.Tests
         /// </summary>
         public static void Xdo(Control control, string commands)
         {
-            Point p = control.PointToScreen(new Point(control.Width / 2, control.Height / 2));
+            Xdo(control, new Point(control.Width / 2, control.Height / 2), commands);
+        }
+
+        /// <summary>
+        /// The same with the pointer on a point of the control.
+        /// </summary>
+        public static void Xdo(Control control, Point point, string commands)
+        {
+            Point p = control.PointToScreen(point);
             ProcessStartInfo start = new ProcessStartInfo("xdotool", "mousemove " + p.X + " " + p.Y + " " + commands);
             start.UseShellExecute = false;
             using (Process xdotool = Process.Start(start))

@@ -232,20 +232,16 @@ namespace Agilent.BRARENIA.SPT.Widgets.Tests
     {
         private static void clickBox(TreeView tree, TreeNode node)
         {
-            Point box = node.Bounds.Location;
             int y = node.Bounds.Top + node.Bounds.Height / 2;
-            for (int x = node.Bounds.Left; x > 0; x--)
+            int x = node.Bounds.Left;
+            while (x > 0 && tree.HitTest(x, y).Location != TreeViewHitTestLocations.StateImage)
             {
-                if (tree.HitTest(x, y).Location == TreeViewHitTestLocations.StateImage)
-                {
-                    box = tree.PointToScreen(new Point(x - 4, y));
-                    break;
-                }
+                x--;
             }
-            Assert.NotEqual(node.Bounds.Location, box);
+            Assert.True(x > 0);
             // A second click within the double-click time would be a double-click.
             System.Threading.Thread.Sleep(SystemInformation.DoubleClickTime + 100);
-            System.Diagnostics.Process.Start("xdotool", "mousemove " + box.X + " " + box.Y + " click 1").WaitForExit();
+            Hosting.Xdo(tree, new Point(x - 4, y), "click 1");
             Hosting.Pump();
         }
 
