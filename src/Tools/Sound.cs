@@ -12,7 +12,12 @@ namespace Agilent.BRARENIA.SPT.Tools
         /// </summary>
         public static void PlayExclamation()
         {
-            System.Media.SystemSounds.Exclamation.Play();
+            // Mono's player loops for good on a machine with no sound device;
+            // there the terminal bell stands in for the exclamation
+            if (Type.GetType("Mono.Runtime") != null)
+                Console.Beep();
+            else
+                System.Media.SystemSounds.Exclamation.Play();
         }
     }
 }
