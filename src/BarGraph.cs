@@ -25,6 +25,8 @@ namespace Agilent.BRARENIA.SPT.Widgets
 		{
 			if( disposing )
 			{
+				if (dataset!=null)
+					dataset.ValuesChanged-=new EventHandler(dataset_ValuesChanged);
 				if(components != null)
 				{
 					components.Dispose();
@@ -123,12 +125,16 @@ namespace Agilent.BRARENIA.SPT.Widgets
 				// Bar length is the last value's share of the min-max range; e.g. min 0, max 10,
 				// last 2.5, Width 200, offset 16 gives 0.25 * 168 = 42 pixels.
 				float nv = (float)((lastValue-dataset.MinValue)/(dataset.MaxValue-dataset.MinValue)*(Width-2*offset));
+				// An empty range shows no bar.
+				if (dataset.MaxValue == dataset.MinValue)
+					nv = 0;
 
 				gr.FillRectangle(graphBrush,offset+1,offset+1,nv,Height-2*offset-1);
 			
 				txt.Alignment=StringAlignment.Far;
 				gr.MeasureString(lastValueString, Font, (Width - 2* offset)/2,txt);
 				gr.DrawString(lastValueString, Font, foreBrush, new PointF(offset+nv,Height-offset-Font.Height), txt);
+				txt.Dispose();
 			}
 			else
 			{
@@ -153,6 +159,9 @@ namespace Agilent.BRARENIA.SPT.Widgets
 				gr.DrawString(maxValue, Font, foreBrush, new PointF(Width - maxStringWidth,offset), txt);
 
 				float nv = (float)((lastValue-dataset.MinValue)/(dataset.MaxValue-dataset.MinValue)*(Height-2*offset));
+				// An empty range shows no bar.
+				if (dataset.MaxValue == dataset.MinValue)
+					nv = 0;
 
 				// The bar grows upward from the bottom frame line, so its top is Height - offset -
 				// nv.
@@ -161,6 +170,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 				txt.Alignment=StringAlignment.Far;
 				size = gr.MeasureString(lastValueString, Font, (Width - 2* offset)/2,txt);
 				gr.DrawString(lastValueString, Font, foreBrush, new PointF(Width - maxStringWidth, (Height - offset - nv)+1 ), txt);
+				txt.Dispose();
 			}
 			backBrush.Dispose();
 			foreBrush.Dispose();
@@ -240,6 +250,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 				{
 					temp = new ArrayList();
 					double even;
+					double total = 0;
 
 					for (int i = 0; i < value.Count; i ++)
 					{
@@ -247,8 +258,12 @@ namespace Agilent.BRARENIA.SPT.Widgets
 						// unboxing cast.
 						even = (double)value[i]/100;
 						temp.Add(even);
+						total += even;
 					}
-					values = temp;
+					// The list is refilled, not replaced, so AddValue keeps locking the same object.
+					values.Clear();
+					values.AddRange(temp);
+					runningTotal = total;
 				}
 				if (ValuesChanged!=null)
 					ValuesChanged(this,new EventArgs());
@@ -361,13 +376,13 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			lock(values)
 			{
 				values.Add(val);
+				this.runningTotal = this.runningTotal + val;
 				while (values.Count>maxNumberOfValues)
 				{
 					this.runningTotal = this.runningTotal - (double)values[0];
 					values.RemoveAt(0);
 				}
 			}
-			this.runningTotal = this.runningTotal + val;
 
 			if (ValuesChanged!=null)
 				ValuesChanged(this,new EventArgs());

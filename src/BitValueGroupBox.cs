@@ -180,7 +180,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			}
 			set
 			{
-				BinMask = NumericValueEditPanel.UINT32ToBin(value);
+				BinMask = toDisplayCoding(NumericValueEditPanel.UINT32ToBin(value));
 			}
 		}
 		public UInt64 ULong64Mask
@@ -191,7 +191,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			}
 			set
 			{
-				BinMask = NumericValueEditPanel.ULONG64ToBin(value);
+				BinMask = toDisplayCoding(NumericValueEditPanel.ULONG64ToBin(value));
 			}
 		}
 
@@ -313,6 +313,21 @@ namespace Agilent.BRARENIA.SPT.Widgets
 
 		#region workers
 		private bool updating = false;
+
+		/// <summary>
+		/// A bit string in the value field's coding, the form the BinMask setter reads.
+		/// </summary>
+		private string toDisplayCoding(string bits)
+		{
+			switch (this.ncb_value.DisplayCoding)
+			{
+				case NUMERIC_VALUE_TEXTBOX_CODING.HEX:
+					return Tools.HelperFunctions.BinStringToHexString(bits);
+				case NUMERIC_VALUE_TEXTBOX_CODING.DEC:
+					return Tools.HelperFunctions.BinStringToDecString(bits);
+			}
+			return bits;
+		}
 
 
 		private void InitializeComponent()
@@ -454,7 +469,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 				{
 					char[]c = this.BinMask.ToCharArray();
 					c[c.Length-1-i] = '0';
-					this.BinMask = new String(c);
+					this.BinMask = toDisplayCoding(new String(c));
 				} // if
 			} // for
 		}
@@ -467,7 +482,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 				{
 					char[]c = this.BinMask.ToCharArray();
 					c[c.Length-1-i] = '1';
-					this.BinMask = new String(c);
+					this.BinMask = toDisplayCoding(new String(c));
 				} // if
 			} // for
 		}
@@ -488,6 +503,15 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			p_bits.SuspendLayout();
 
 			this._bitdescription = bits;
+			// The old boxes and their menus are released before the new ones are built.
+			if (bitcb != null)
+			{
+				foreach (CheckBox old in bitcb)
+				{
+					old.ContextMenu.Dispose();
+					old.Dispose();
+				}
+			}
 			bitcb = new CheckBox[bits.Length];
 			mi_defaults = new MenuItem[bits.Length];
 			mi_rws = new MenuItem[bits.Length];

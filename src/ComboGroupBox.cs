@@ -97,8 +97,14 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			{
 				// setting up new values will create wrong indexes, so no events fired during this period!
 				updating = true;
-				initializeValues(value);
-				updating = false;
+				try
+				{
+					initializeValues(value);
+				}
+				finally
+				{
+					updating = false;
+				}
 			}
 		}
 
@@ -306,6 +312,8 @@ namespace Agilent.BRARENIA.SPT.Widgets
 				}
 				_values = newvals;
 			}
+			// The list and the bit count follow the new values, as for PredefinedValues.
+			PredefinedValues = _values;
 		}
 
 		private void ComboGroupBox_Resize(object sender, System.EventArgs e)

@@ -62,7 +62,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 				details.TrackLightColor2, details.TrackLightLightColor1, details.TrackLightLightColor2, details.TrackDarkColor);
 				
 			// Position control correctly
-			m_Control.Location = new Point(m_ScreenPosition.X + this.m_Parent.Padding.Left, this.m_Parent.Location.Y + this.m_Parent.Padding.Top);
+			m_Control.Location = new Point(this.m_Parent.Location.X + m_ScreenPosition.X + this.m_Parent.Padding.Left, this.m_Parent.Location.Y + m_ScreenPosition.Y + this.m_Parent.Padding.Top);
 			
 			// If we are being drawn at the top most level
 			if (topLevel)
@@ -108,9 +108,11 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			CommandDraw.DrawButtonCommandInside(g, style, direction, rect, state, enabled, edge, font, textColor, baseColor, text, image, null, false);
 			
 			// Draw the actual button
-			g.DrawLine(new Pen(textColor), drawRect.Right - 9, drawRect.Top + drawRect.Height/2 - 1, drawRect.Right - 5, drawRect.Top + drawRect.Height/2 - 1);
-			g.DrawLine(new Pen(textColor), drawRect.Right - 8, drawRect.Top + drawRect.Height/2, drawRect.Right - 6, drawRect.Top + drawRect.Height/2);
-			g.DrawLine(new Pen(textColor), drawRect.Right - 7, drawRect.Top + drawRect.Height/2 - 1, drawRect.Right - 7, drawRect.Top + drawRect.Height/2 + 1);
+			Pen textPen = new Pen(textColor);
+			g.DrawLine(textPen, drawRect.Right - 9, drawRect.Top + drawRect.Height/2 - 1, drawRect.Right - 5, drawRect.Top + drawRect.Height/2 - 1);
+			g.DrawLine(textPen, drawRect.Right - 8, drawRect.Top + drawRect.Height/2, drawRect.Right - 6, drawRect.Top + drawRect.Height/2);
+			g.DrawLine(textPen, drawRect.Right - 7, drawRect.Top + drawRect.Height/2 - 1, drawRect.Right - 7, drawRect.Top + drawRect.Height/2 + 1);
+			textPen.Dispose();
 		}
 		
 		public void DrawControlButtonCommandOutline(Graphics g, VisualStyle style, LayoutDirection direction, Rectangle drawRect, ItemState state, 

@@ -100,6 +100,10 @@ namespace Agilent.BRARENIA.SPT.Widgets
 					this.menu=null;
 				}
 
+				// The datasets may outlive the graph, so it stops listening to them.
+				foreach (GraphDataset ds in this.datasets)
+					ds.ValuesChanged -=new EventHandler(dataset_ValuesChanged);
+
 				if( components != null )
 					components.Dispose();
 			}
@@ -326,9 +330,8 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			if (ds != null && this.datasets.Contains(ds))
 			{
 				ds.ValuesChanged -=new EventHandler(dataset_ValuesChanged);
-				// The graph is not invalidated after removal, so the removed dataset stays on
-				// screen until the next repaint.
 				this.datasets.Remove(ds);
+				this.Invalidate();
 			}
 		}
 
@@ -548,6 +551,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 
 				dsPen.Dispose();
 				dsBrush.Dispose();
+				sFormat.Dispose();
 			}
 		}
 
@@ -585,6 +589,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 				g.DrawString(maxText, this.Font, fgBrush, new PointF((padding.Left - 2) * -1, padding.Top * -1), sFormat);
 			}
 			g.ResetTransform();
+			sFormat.Dispose();
 
 			double			currentUV = unscaledMin;
 
@@ -721,6 +726,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			GraphDatasetPropertiesForm	gdpf = new GraphDatasetPropertiesForm(this.datasets);
 			if (gdpf.ShowDialog(this) == DialogResult.OK)
 				this.Invalidate();
+			gdpf.Dispose();
 		}
 
 		private void mc_Zoom_Small_Click(object sender, EventArgs e)

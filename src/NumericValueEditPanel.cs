@@ -430,6 +430,8 @@ namespace Agilent.BRARENIA.SPT.Widgets
             // This is subscribed only after InitializeComponent has set SelectedIndex to -1 and
             // the items are added, so the handler never runs with that initial index.
             this.ddbCoding.SelectedIndexChanged += new EventHandler(this.ddbCoding_SelectedIndexChanged);
+            // The drop-down starts on the coding the text box shows.
+            this.DisplayCoding = this.nvtbValue.DisplayCoding;
             // show calculator button
             this.ShowCalculatorButton = true;
             // handles events

@@ -799,7 +799,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
             get
             {
                 uint temp = 0;
-                temp = System.Convert.ToUInt32(this.BinText, 2);
+                temp = System.Convert.ToUInt32(HelperFunctions.SetToBitLength(this.BinText, 32), 2);
                 return temp;
             }
             set
@@ -820,7 +820,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			get
 			{
 				ulong temp = 0;
-				temp = System.Convert.ToUInt64(this.BinText, 2);
+				temp = System.Convert.ToUInt64(HelperFunctions.SetToBitLength(this.BinText, 64), 2);
 				return temp;
 			}
 

@@ -936,7 +936,9 @@ namespace Agilent.BRARENIA.SPT.Widgets {
                         this.label_sign_bits.Update();
                         Sound.PlayExclamation();
                         System.Threading.Thread.Sleep(500);
+                        Font bold = this.label_sign_bits.Font;
                         this.label_sign_bits.Font = o;
+                        bold.Dispose();
                     }
                 }catch(Exception){;}
             }
@@ -1087,7 +1089,7 @@ namespace Agilent.BRARENIA.SPT.Widgets {
                 s[2] = NumericValueTextBox.GetDisplayString(ResultValue, _maskArray, parent.SupportsMaskChars, parent.DisplayCoding, parent.SignificantBits);
             } else {
                 s[0] = NumericValueTextBox.GetDisplayString(ResultValue, _maskArray, parent.SupportsMaskChars, parent.DisplayCoding, parent.SignificantBits);
-                s[2] = NumericValueTextBox.GetDisplayString(CalcValue, this._maskArray, parent.SupportsMaskChars, parent.DisplayCoding, parent.SignificantBits);
+                s[2] = NumericValueTextBox.GetDisplayString(CalcValue, this._calcMaskArray, parent.SupportsMaskChars, parent.DisplayCoding, parent.SignificantBits);
                 switch (state) {
                     case STATES.AND: s[1] = "AND"; break;
                     case STATES.OR:  s[1] = "OR"; break;
@@ -1180,12 +1182,13 @@ namespace Agilent.BRARENIA.SPT.Widgets {
         /// <param name="sender">X</param> 
         /// <param name="e">X</param> 
         private void b_CA_Click(object sender, EventArgs e) {
-            // ResultValue itself is kept; only the masks and the operand are cleared. READY makes
-            // the next digit start a new value.
+            // ResultValue goes to zero and the masks and the operand are cleared. READY makes the
+            // next digit start a new value.
             this.state = STATES.READY;
             this.CalcValue = "0";
             this._maskArray = new byte[parent.SignificantBits];
             this.resetCalcValue();
+            this.ResultValue = "0";
         }
 
         /// <summary>This method resets the current value</summary>

@@ -67,8 +67,9 @@ namespace Agilent.BRARENIA.SPT.Widgets
           myImage = null;
         }
         
-        // Font2 starts as the control's Font, which is shared and not the button's to dispose.
-        if (myfont2 != null && myfont2 != this.Font)
+        // Font2 starts as the control's Font, which at construction is the shared default font;
+        // neither that nor the button's current Font is the button's to dispose.
+        if (myfont2 != null && myfont2 != this.Font && myfont2 != Control.DefaultFont)
         {
           myfont2.Dispose();
           myfont2 = null;

@@ -188,6 +188,10 @@ namespace Agilent.BRARENIA.SPT.Widgets {
          DescriptionAttribute("gets or sets selected indexes")]
         public int[] SelectedIndexes {
             set {
+                // Clearing a selection is a change too.
+                if (this.selectedindexes.Count > 0) {
+                    this.selectionchanged = true;
+                }
                 this.selectedindexes = new ArrayList();
                 // Each index goes through addselect, so without MultiSelect only the last one in
                 // the array stays selected; a null array throws. Indexes are not checked against
@@ -388,7 +392,14 @@ namespace Agilent.BRARENIA.SPT.Widgets {
             // stop drawing
             this.SuspendLayout();
 
-            // clear components to add
+            // clear components to add; the old panels are released, and a radio that is placed
+            // again below is taken out of its panel first
+            for (int n = this.Controls.Count - 1; n >= 0; n--) {
+                if (Array.IndexOf(this.radios, this.Controls[n].Controls[0]) >= 0) {
+                    this.Controls[n].Controls.Clear();
+                }
+                this.Controls[n].Dispose();
+            }
             this.Controls.Clear();
 
             //resize each radio and add it to the netConrol

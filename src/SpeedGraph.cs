@@ -28,6 +28,8 @@ namespace Agilent.BRARENIA.SPT.Widgets
 		{
 			if( disposing )
 			{
+				if (this.dataset != null)
+					this.dataset.ValuesChanged -= new EventHandler(dataset_ValuesChanged);
 				if( components != null )
 					components.Dispose();
 			}
@@ -162,6 +164,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			double		value = this.dataset.LastValue;
 			string		centerText = Convert.ToString(value);
 			
+			sFormat.Dispose();
 			sFormat = new StringFormat();
 			sFormat.FormatFlags = StringFormatFlags.NoWrap;
 			sFormat.Alignment = StringAlignment.Center;
@@ -176,8 +179,10 @@ namespace Agilent.BRARENIA.SPT.Widgets
 
 			// Fraction of the range covered by the last value, e.g. min 0, max 200, value 50 gives
 			// 0.25 and an angle of 135 + 67.5 degrees. Values outside the range put the needle
-			// past either end of the arc, and MaxValue equal to MinValue divides by zero.
+			// past either end of the arc; an empty range puts it at the start.
 			double	d = (value - this.dataset.MinValue) / (this.dataset.MaxValue - this.dataset.MinValue);
+			if (this.dataset.MaxValue == this.dataset.MinValue)
+				d = 0;
 			currentDeg = degFrom + d * degSweep;
 			currentRot = currentDeg * 0.017453292519943295;
 
@@ -194,6 +199,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			fgPen.Dispose();
 			dsPen.Dispose();
 			dsBrush.Dispose();
+			sFormat.Dispose();
 		}
 		#endregion
 

@@ -26,6 +26,7 @@ namespace Agilent.BRARENIA.SPT.Widgets {
                 base.ForeColor = value;
                 // The brush is rebuilt here because OnPaint draws with _brush and not with
                 // ForeColor.
+                _brush.Dispose();
                 _brush = new SolidBrush(this.ForeColor);
             }
         }
@@ -95,6 +96,7 @@ namespace Agilent.BRARENIA.SPT.Widgets {
                 if (components != null) {
                     components.Dispose();
                 }
+                _brush.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -165,6 +167,7 @@ namespace Agilent.BRARENIA.SPT.Widgets {
                 g.DrawString(Text, Font, _brush, rect, stringFormat);
                 _brush.Color = color;
             }
+            stringFormat.Dispose();
         }
 
         public override string ToString() {

@@ -660,6 +660,9 @@ namespace Agilent.BRARENIA.SPT.Widgets
     }
 
     protected override void Dispose(bool disposing) {
+      if (disposing && offScreenImage != null) {
+        offScreenImage.Dispose();
+      }
       base.Dispose (disposing);
     }
 
@@ -678,7 +681,9 @@ namespace Agilent.BRARENIA.SPT.Widgets
 
       try {
         g = Graphics.FromImage(offScreenImage);
-        g.FillRectangle(new SolidBrush(BackColor), 0, 0, this.Width, this.Height); // erase the background
+        Brush backBrush = new SolidBrush(BackColor);
+        g.FillRectangle(backBrush, 0, 0, this.Width, this.Height); // erase the background
+        backBrush.Dispose();
 
         Brush textBrush = new SolidBrush(this.ForeColor); // header text brush.
 
@@ -709,9 +714,11 @@ namespace Agilent.BRARENIA.SPT.Widgets
 
           Rectangle colRect = new Rectangle(colStart+headerInset, this.Location.Y+headerInset, colWidth-2*headerInset, this.Height-2*headerInset);
           g.DrawString(colInfo.Description, this.Font, textBrush, colRect, stringFormat);
+          stringFormat.Dispose();
 
           lastColEnd = colStart + colWidth;
         }
+        textBrush.Dispose();
 
         // fill rest of header row with empty columns to the end:
         if (lastColEnd < this.Width) {
@@ -818,6 +825,9 @@ namespace Agilent.BRARENIA.SPT.Widgets
         // Rebuilt at the new size every time so the drawing covers the whole control. If it cannot
         // be created, for example at zero size, the bitmap is null and layout and painting are
         // skipped.
+        if (offScreenImage != null) {
+          offScreenImage.Dispose();
+        }
         offScreenImage = new System.Drawing.Bitmap(Size.Width, Size.Height);
       } catch (Exception) { 
         offScreenImage = null; 

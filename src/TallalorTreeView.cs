@@ -203,6 +203,8 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			base.Controls.Remove(child.plusminus);
 			child.control.Dispose();
 			child.plusminus.Dispose();
+			// The child is unhooked, so removing its descendants raises nothing here.
+			child.Clear();
 
 			if(update_after_remove)
 			{
@@ -367,7 +369,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 				{
 					//connecting line between these nodes (recycled than as far as this is level 0)
 					lines.Add(new Point(pos_x-14+4, top_y+4+control_plusminus_y_dist));
-					lines.Add(new Point(pos_x-14+4,((TallalorTreeViewNode)innernodes[innernodes.Count-1]).control.Location.Y+4+control_plusminus_y_dist - this.AutoScrollPosition.Y + this.ManualScrollPosition));
+					lines.Add(new Point(pos_x-14+4,((TallalorTreeViewNode)innernodes[innernodes.Count-1]).control.Location.Y+4+control_plusminus_y_dist - this.AutoScrollPosition.Y - this.ManualScrollPosition));
 				}
 				// Only the top-level call repaints, so the recursion causes a single invalidate.
 				if(level == 0)

@@ -71,7 +71,8 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			{
 				if(value != this.control)
 				{
-					//replace!
+					//replace! The old control leaves the view it was shown in.
+					this.control.Parent = null;
 					this.control = value;
 					//...update display
 					if(this.iChildNodeAdded != null)
@@ -188,6 +189,8 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			//remove display stuff
 			child.control.Dispose();
 			child.plusminus.Dispose();
+			// Unhooked above, so the descendants go without raising anything here.
+			child.Clear();
 
 			//remove event stuff
 			addHandler.RemoveAt(i);

@@ -74,6 +74,16 @@ namespace Agilent.BRARENIA.SPT.Widgets.Tests
         }
 
         [Fact]
+        public void UInt32ValueOfAWiderValueIsItsLowest32Bits()
+        {
+            NumericValueTextBox box = new NumericValueTextBox();
+            box.SignificantBits = 40;
+            box.ULong64Value = 0x123456789A;
+            Assert.Equal(0x3456789Au, box.UInt32Value);
+            Assert.Equal(0x123456789AUL, box.ULong64Value);
+        }
+
+        [Fact]
         public void EditableMaskArrayForcesItsBitsToZero()
         {
             NumericValueTextBox box = new NumericValueTextBox();
@@ -178,6 +188,20 @@ namespace Agilent.BRARENIA.SPT.Widgets.Tests
                 Assert.Equal("251", shown(popup));
                 press(popup, "b_set");
                 Assert.Equal("11111011", box.BinaryValue);
+            }
+        }
+
+        [Fact]
+        public void ResetSetsTheValueToZero()
+        {
+            NumericValueTextBox box = decimalBox("5");
+            using (Form form = Hosting.Show(box))
+            {
+                NumericValueTextBoxPopup popup = open(box);
+                press(popup, "b_CA");
+                Assert.Equal("0", shown(popup));
+                press(popup, "b_set");
+                Assert.Equal("0", box.Value);
             }
         }
 

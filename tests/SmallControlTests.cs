@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Crownwood.DotNetMagic.Controls.Command;
 using Crownwood.DotNetMagic.Controls;
 using Xunit;
 
@@ -57,6 +58,15 @@ namespace Agilent.BRARENIA.SPT.Widgets.Tests
                 Assert.Equal(new Point(down.Left + 1, down.Top + 1), held.Location);
                 Assert.Equal(down.Location, arrowOf(Hosting.Draw(button), button.ForeColor).Location);
             }
+        }
+
+        [Fact]
+        public void DisposingLeavesTheSharedDefaultFont()
+        {
+            PictureButton button = new PictureButton();
+            button.Font = new Font(FontFamily.GenericSansSerif, 12);
+            button.Dispose();
+            Assert.True(Control.DefaultFont.GetHeight() > 0);
         }
     }
 
@@ -174,6 +184,28 @@ namespace Agilent.BRARENIA.SPT.Widgets.Tests
                 bar.Refresh();
                 Assert.Equal(new Point(firstSlotWidth + 4, 2), first.Location);
                 Assert.Equal(0, form.Controls.GetChildIndex(first));
+            }
+        }
+
+        [Fact]
+        public void TheHostedControlFollowsTheBarsPlaceAndTheSlotsRow()
+        {
+            ToolControl bar = new ToolControl();
+            bar.SetBounds(20, 50, 300, 30);
+            bar.Padding = new System.Windows.Forms.Padding(4, 2, 4, 2);
+            ComboBox combo = new ComboBox();
+            ControlButtonCommand command = new ControlButtonCommand(bar, combo);
+            bar.Commands.Add(command);
+            using (Form form = Hosting.Show(bar, combo))
+            {
+                bar.Refresh();
+                Assert.Equal(new Point(24, 52), combo.Location);
+
+                using (Graphics g = bar.CreateGraphics())
+                {
+                    command.Draw(g, bar, new Rectangle(0, 26, 50, 26), ItemState.Normal, true);
+                }
+                Assert.Equal(new Point(24, 78), combo.Location);
             }
         }
     }

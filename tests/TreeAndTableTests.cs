@@ -188,6 +188,36 @@ namespace Agilent.BRARENIA.SPT.Widgets.Tests
                 Assert.Empty(first.Cast<TallalorTreeViewNode>());
             }
         }
+
+        [Fact]
+        public void ARemovedNodeTakesItsDescendantsAndAReplacedControlLeavesTheView()
+        {
+            TallalorTreeView tree = new TallalorTreeView();
+            TallalorTreeViewNode root = node("root");
+            TallalorTreeViewNode child = node("child");
+            TallalorTreeViewNode leaf = node("leaf");
+            TallalorTreeViewNode other = node("other");
+            child.Add(leaf);
+            root.Add(child);
+            other.Add(node("x"));
+            tree.AddRange(new TallalorTreeViewNode[] { root, other });
+            using (Form form = Hosting.Show(tree))
+            {
+                Control leafControl = leaf.InnerControl;
+                root.Remove(child);
+                Assert.False(tree.Controls.Contains(leafControl));
+                Assert.True(leafControl.IsDisposed);
+
+                Control otherChild = other.Cast<TallalorTreeViewNode>().Single().InnerControl;
+                tree.Remove(other);
+                Assert.False(tree.Controls.Contains(otherChild));
+
+                Control old = root.InnerControl;
+                root.InnerControl = new Label();
+                Assert.False(tree.Controls.Contains(old));
+                Assert.True(tree.Controls.Contains(root.InnerControl));
+            }
+        }
     }
 
     public class BackColorTreeViewTests

@@ -96,6 +96,19 @@ namespace Agilent.BRARENIA.SPT.Widgets.Tests
         }
 
         [Fact]
+        public void InHexCodingTheMaskValueAndTheMenusKeepTheirBits()
+        {
+            BitValueGroupBox group = new BitValueGroupBox();
+            group.BitDescription = new string[] { "a", "b", "c", "d" };
+            group.DisplayCoding = NUMERIC_VALUE_TEXTBOX_CODING.HEX;
+            group.UInt32Mask = 5;
+            Assert.Equal("0101", group.Mask);
+
+            boxes(group)[1].ContextMenu.MenuItems.Cast<MenuItem>().Single(item => item.Text == ValueGroupBox.RW_MASK_TEXT).PerformClick();
+            Assert.Equal("0111", group.Mask);
+        }
+
+        [Fact]
         public void ANullOrEmptyBitDescriptionThrows()
         {
             BitValueGroupBox group = new BitValueGroupBox();
@@ -134,6 +147,18 @@ namespace Agilent.BRARENIA.SPT.Widgets.Tests
             group.PredefinedValues = new string[] { "a", "b", "c", "d" };
             Assert.Throws<Exception>(() => group.Int32Value = 4);
             Assert.Equal(0, group.Int32Value);
+        }
+
+        [Fact]
+        public void SignificantBitsStretchesTheListWithUnknownValues()
+        {
+            ComboGroupBox group = new ComboGroupBox();
+            group.PredefinedValues = new string[] { "a", "b", "c", "d" };
+            group.SignificantBits = 3;
+            Assert.Equal(3, group.SignificantBits);
+            Assert.Equal(8, combo(group).Items.Count);
+            Assert.Equal("a (000b)", combo(group).Items[0]);
+            Assert.Equal("unknown (111b)", combo(group).Items[7]);
         }
 
         [Fact]
