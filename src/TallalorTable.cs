@@ -772,14 +772,13 @@ namespace Agilent.BRARENIA.SPT.Widgets
     private void MouseMoveHandler(object sender, MouseEventArgs me) {
       if (this.inColResize && colResizeIndex >= 0) {
         if (columnList != null && columnStarts != null) {
-          // Despite its name this is the new width: the distance from the dragged column's start
-          // to the mouse. A drag left of the start is ignored. Below the minimum, the table clamps
-          // it.
-          int newColEnd = me.X - columnStarts[colResizeIndex];
-          if (newColEnd < 0) {
+          // The new width is the distance from the dragged column's start to the mouse. A drag
+          // left of the start is ignored. Below the minimum, the table clamps it.
+          int newColWidth = me.X - columnStarts[colResizeIndex];
+          if (newColWidth < 0) {
             return;
           }
-          int widthDiff = newColEnd - (((ColumnInfo)columnList[colResizeIndex]).ColumnWidth);
+          int widthDiff = newColWidth - (((ColumnInfo)columnList[colResizeIndex]).ColumnWidth);
           if (widthDiff != 0) {
             table.ColumnWidthChange(colResizeIndex, widthDiff);
             table.UpdateRows();
