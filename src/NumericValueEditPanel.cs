@@ -188,15 +188,15 @@ namespace Agilent.BRARENIA.SPT.Widgets
                 // drop-down's handler, which assigns this same coding to nvtbValue again.
                 nvtbValue.DisplayCoding = value;
                 // refresh selected item in drop down button
-                for (int a = 0; a < NumericValueEditPanel.DropDownItems.Length; a++)
+                for (int i = 0; i < NumericValueEditPanel.DropDownItems.Length; i++)
                 {
-                    NumericValueEditPanel.DropDownItem i = NumericValueEditPanel.DropDownItems[a];
-                    // The index a matches the drop-down position because the menu was filled from
+                    NumericValueEditPanel.DropDownItem item = NumericValueEditPanel.DropDownItems[i];
+                    // The index i matches the drop-down position because the menu was filled from
                     // DropDownItems in array order. If no item matches, the selection is left as
                     // it was.
-                    if (i.Coding == value)
+                    if (item.Coding == value)
                     {
-                        this.ddbCoding.SelectedIndex = a;
+                        this.ddbCoding.SelectedIndex = i;
                         break;
                     }
                 }
@@ -550,12 +550,12 @@ namespace Agilent.BRARENIA.SPT.Widgets
         {
             // SelectedIndex must be 0..DropDownItems.Length-1 here. A value of -1 would throw
             // before the try block is reached.
-            NumericValueEditPanel.DropDownItem i = NumericValueEditPanel.DropDownItems[this.ddbCoding.SelectedIndex];
+            NumericValueEditPanel.DropDownItem item = NumericValueEditPanel.DropDownItems[this.ddbCoding.SelectedIndex];
             try
             {
                 // A FormatException from the switch is shown in a warning box rather than leaving
                 // the event handler.
-                nvtbValue.DisplayCoding = i.Coding;
+                nvtbValue.DisplayCoding = item.Coding;
             }
             catch (FormatException ex)
             {
