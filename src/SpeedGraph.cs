@@ -119,8 +119,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			// from the positive X axis, so the gap of the dial is at the bottom.
 			while (currentDeg <= (degFrom + degSweep))
 			{
-				// Degrees to radians, using pi/180.
-				currentRot = currentDeg * 0.017453292519943295;
+				currentRot = currentDeg * (Math.PI / 180);
 
 				p.X = (float)(offset + (Math.Cos(currentRot) * arcRadius));
 				p.Y = (float)(offset + (Math.Sin(currentRot) * arcRadius));
@@ -143,7 +142,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			g.MeasureString(minText, this.Font, (this.Width - 2 * padding) / 2, sFormat);
 
 			currentDeg = degFrom;
-			currentRot = currentDeg * 0.017453292519943295;
+			currentRot = currentDeg * (Math.PI / 180);
 
 			p.X = (float)(offset + (Math.Cos(currentRot) * arcRadius));
 			p.Y = (float)(offset + (Math.Sin(currentRot) * arcRadius));
@@ -154,7 +153,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			g.MeasureString(maxText, this.Font, (this.Width - 2 * padding) / 2, sFormat);
 
 			currentDeg = degFrom + degSweep;
-			currentRot = currentDeg * 0.017453292519943295;
+			currentRot = currentDeg * (Math.PI / 180);
 
 			p.X = (float)(offset + (Math.Cos(currentRot) * arcRadius));
 			p.Y = (float)(offset + (Math.Sin(currentRot) * arcRadius));
@@ -184,7 +183,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			if (this.dataset.MaxValue == this.dataset.MinValue)
 				d = 0;
 			currentDeg = degFrom + d * degSweep;
-			currentRot = currentDeg * 0.017453292519943295;
+			currentRot = currentDeg * (Math.PI / 180);
 
 			p.X = (float)(offset + (Math.Cos(currentRot) * arcRadius));
 			p.Y = (float)(offset + (Math.Sin(currentRot) * arcRadius));
