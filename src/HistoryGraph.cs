@@ -665,7 +665,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 								// Values that fit across the plot width, rounded up so a partial
 								// column still shows, e.g. width 401 with 1 pixel per value gives
 								// 400; at 10 pixels per value, 40.
-								dsi.numberOfValues = (int)Math.Ceiling((float)(this.Width - padding.Left - padding.Right - 1) / (float)this.pixelPerValue);
+								dsi.numberOfValues = (int)Math.Ceiling((float)(this.Width - padding.Left - padding.Right - 1) / this.pixelPerValue);
 				if (dsi.numberOfValues > ds.Values.Count)
 					dsi.numberOfValues = ds.Values.Count;
 

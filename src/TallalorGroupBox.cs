@@ -62,8 +62,8 @@ namespace Agilent.BRARENIA.SPT.Widgets {
             Rectangle textRectangle = new Rectangle();
             textRectangle.X = 10;
             textRectangle.Y = 1;
-            textRectangle.Width = (int)System.Math.Ceiling((double)size.Width);
-            textRectangle.Height = (int)System.Math.Ceiling((double)size.Height);
+            textRectangle.Width = (int)System.Math.Ceiling(size.Width);
+            textRectangle.Height = (int)System.Math.Ceiling(size.Height);
 
             if (_borderLineEnabled) {
                 e.Graphics.DrawRectangle(borderPen, rect);
