@@ -32,13 +32,11 @@ namespace Agilent.BRARENIA.SPT.Widgets {
                     // Supported node tags are a channel, a plain colour and a packet bar.
                     // Packet bar (packet button in the GUI) uses the PacketColorTagStruct.
                     if (n.Tag is ChannelInfo) {
-                        ChannelInfo ch = (ChannelInfo)n.Tag;
-                        color = ch.ChannelColor;
+                        color = ((ChannelInfo)n.Tag).ChannelColor;
                     } else if (n.Tag is Color) {
                         color = (Color)n.Tag;
                     } else if (n.Tag is PacketColorTagStruct) {
-                        var s = ((PacketColorTagStruct)n.Tag);
-                        color = s.Color;
+                        color = ((PacketColorTagStruct)n.Tag).Color;
                     } else {
                         // A tag of any other type, or a null tag, shows a white swatch.
                         color = Color.White;

@@ -92,8 +92,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			Brush backBrush = new SolidBrush(BackColor);
 			Brush foreBrush = new SolidBrush(ForeColor);
 			Pen foreGeneralPen = new Pen(ForeColor);
-			Pen p = new Pen(dataset.GraphColor);
-			Brush graphBrush = new SolidBrush(p.Color);
+			Brush graphBrush = new SolidBrush(dataset.GraphColor);
 			int offset;
 
 			gr.FillRectangle(backBrush,0,0,Width,Height);
@@ -175,7 +174,6 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			backBrush.Dispose();
 			foreBrush.Dispose();
 			foreGeneralPen.Dispose();
-			p.Dispose();
 			graphBrush.Dispose();
 		}
 

@@ -798,9 +798,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
         {
             get
             {
-                uint temp = 0;
-                temp = System.Convert.ToUInt32(HelperFunctions.SetToBitLength(this.BinText, 32), 2);
-                return temp;
+                return System.Convert.ToUInt32(HelperFunctions.SetToBitLength(this.BinText, 32), 2);
             }
             set
             {
@@ -819,9 +817,7 @@ namespace Agilent.BRARENIA.SPT.Widgets
 		{
 			get
 			{
-				ulong temp = 0;
-				temp = System.Convert.ToUInt64(HelperFunctions.SetToBitLength(this.BinText, 64), 2);
-				return temp;
+				return System.Convert.ToUInt64(HelperFunctions.SetToBitLength(this.BinText, 64), 2);
 			}
 
 			set

@@ -400,9 +400,8 @@ namespace Agilent.BRARENIA.SPT.Widgets
 			}
 			base.SuspendLayout();
 			int val = top_y_pos;
-			int val2,h;
-			h = this.drawNodes(innernodes,0,ref val,out val2,true);
-			this.DesiredHeight = h;
+			int val2;
+			this.DesiredHeight = this.drawNodes(innernodes,0,ref val,out val2,true);
 			base.ResumeLayout(true);
 		}
 
